@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
-namespace EQ2Login
+namespace EvvaRo.Utilities.EasyRegistry
 {
 	/// <summary>
 	/// Wraps one open registry key; every accessor throws ArgumentNullException once the key is

@@ -170,7 +170,7 @@ namespace EQ2Login
 				@"SOFTWARE\EvvaRo\EQ2Login",
 				true);
 
-			RootPath = reg.GetValue("RootPath","C:\\Program Files\\Sony\\EverQuest II");
+			RootPath = (string)reg.GetValue("RootPath","C:\\Program Files\\Sony\\EverQuest II");
 
 			while(EQ2Exists(RootPath) != true)
 			{
