@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 
 namespace EQ2Login {
@@ -92,11 +91,8 @@ namespace EQ2Login {
 		}
 
 		private void Save_Click(object sender, EventArgs e) {
-			try {
-				scene.OutputFile(toons, accounts);
-				Close();
-			} catch (FileNotFoundException) { // OutputFile has told the user why
-			}
+			scene.OutputFile(toons, accounts);
+			Close();
 		}
 
 		private void InitializeComponent() {

@@ -2,7 +2,6 @@
 // Mono's System.Deployment.dll is empty. It reports the program as deployed from the folder
 // it runs from, with the program's own assembly version.
 using System;
-using System.IO;
 using System.Reflection;
 
 namespace System.Deployment.Application
@@ -23,7 +22,7 @@ namespace System.Deployment.Application
 
 		public string DataDirectory
 		{
-			get { return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location); }
+			get { return AppDomain.CurrentDomain.BaseDirectory; }
 		}
 
 		public Version CurrentVersion
