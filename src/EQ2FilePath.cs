@@ -25,12 +25,10 @@ namespace EvvaRo.EQ2.FilePath
 		public string Root
 		{
 			get { return root; }
-			set { root = value; }
 		}
 		public string Subdir
 		{
 			get { return subdir; }
-			set { subdir = value; }
 		}
 		public string Skin
 		{
