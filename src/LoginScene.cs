@@ -118,7 +118,15 @@ namespace EQ2Login
 			DirectoryInfo dir_ui = ee2d.CreateSubdirectory("UI");
 			DirectoryInfo dir_login = dir_ui.CreateSubdirectory("EQ2Login");
 
-			StreamWriter new_file = new StreamWriter(ee2d.FullName+"/eq2.ini");
+			// keep the user's other settings; only the skin and UI folder lines are replaced
+			string ini = ee2d.FullName+"/eq2.ini";
+			string [] settings = File.Exists(ini) ? File.ReadAllLines(ini) : new string[0];
+			StreamWriter new_file = new StreamWriter(ini);
+			foreach(string line in settings)
+			{
+				string [] split=line.Split(new Char[]{' ','\t'},StringSplitOptions.RemoveEmptyEntries);
+				if(split.GetLength(0)==0 || (split[0]!="cl_ui_skinname" && split[0]!="cl_ui_subdir")) new_file.WriteLine(line);
+			}
 			new_file.WriteLine("cl_ui_skinname EQ2Login");
 			new_file.WriteLine("cl_ui_subdir UI/");
 			new_file.Close();

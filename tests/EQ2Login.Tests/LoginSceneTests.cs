@@ -64,9 +64,11 @@ namespace EQ2Login.Tests
 				Ui.Answer("No");
 				Assert.Throws<FileNotFoundException>(() => new LoginScene(new Toons(), new FolderBrowserDialog()));
 
+				File.AppendAllText(Path.Combine(game.Root, "eq2.ini"), "r_gamma 1.2\n");
 				Ui.Answer("Yes", "OK");
 				new LoginScene(new Toons(), new FolderBrowserDialog()).OutputFile(new Toons(), new Accounts());
-				Assert.Contains("cl_ui_skinname EQ2Login", File.ReadAllText(Path.Combine(game.Root, "eq2.ini")));
+				string[] ini = File.ReadAllLines(Path.Combine(game.Root, "eq2.ini"));
+				Assert.Equal(new[] { "r_gamma 1.2", "cl_ui_skinname EQ2Login", "cl_ui_subdir UI/" }, ini);
 				Assert.True(File.Exists(game.Scene("EQ2Login")));
 			}
 		}
