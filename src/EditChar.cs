@@ -48,9 +48,10 @@ namespace EQ2Login {
 		    if (server != null) { // If the server is not in the list, try to find another candidate - it might be a merge name
 			    try {
 				    // BinarySearch needs EQ2Servers.Servers to be sorted. A miss gives a negative
-				    // index, and setting a negative index below -1 throws, which sends the lookup
-				    // to the merge table.
-				    ServerList.SelectedIndex = Array.BinarySearch(EQ2Servers.Servers,server);
+				    // index, which sends the lookup to the merge table.
+				    int found = Array.BinarySearch(EQ2Servers.Servers,server);
+				    if (found < 0) throw new ArgumentOutOfRangeException("server");
+				    ServerList.SelectedIndex = found;
 			    } catch (ArgumentOutOfRangeException) {
 				    string new_server = EQ2Servers.GetNewServer(server);
 				    if (new_server != null)

@@ -24,6 +24,9 @@ namespace EQ2Login.Tests
 				Ui.Press(f, "OK");
 			});
 			Assert.Equal(new[] { "Frodo", "Befallen", "bob", "pw2" }, new[] { toon.name, toon.server, toon.account, toon.password });
+
+			// a server sorting before the whole list keeps the first server
+			Assert.Equal("Antonia Bayle", Edited(new Toon("Frodo", "Agnarr", "alice", "pw1"), f => Ui.Press(f, "OK")).server);
 		}
 
 		[Fact]
