@@ -68,7 +68,8 @@ namespace EvvaRo.Utilities.EasyRegistry
 				// under a writable handle; each missing level recurses up to the first key that
 				// exists.
 				RegistryKey par = open_recursive(hive, parent, true);
-				par.CreateSubKey(child);
+				par.CreateSubKey(child).Close();
+				par.Close();
 				
 				// Reopen with the requested access, because the CreateSubKey result is writable.
 				ret = hive.OpenSubKey(name, writable);
