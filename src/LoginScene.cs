@@ -66,12 +66,12 @@ namespace EQ2Login
 				}
 			}
 			// get the xml from the file
-			XmlElement report = GetElement(login_file);
-			if (report!=null)
+			XmlElement loginscene_element = GetElement(login_file);
+			if (loginscene_element!=null)
 			{
 				// get all the buttons with a username (lets see if thats ok)
 				string xpath = "//Button[@Username]";
-				XmlNodeList toon_buttons = report.SelectNodes(xpath);
+				XmlNodeList toon_buttons = loginscene_element.SelectNodes(xpath);
 				foreach(XmlNode button in toon_buttons)
 				{
 					// create a toon based on the username password local text and local tooltip
@@ -103,7 +103,7 @@ namespace EQ2Login
 					if (toon!=null) toons.Add(toon);
 				}
 				xpath = "//Checkbox/@Name[.='ShowPW_Box']/../@Activated";
-				XmlNodeList privacy = report.SelectNodes(xpath);
+				XmlNodeList privacy = loginscene_element.SelectNodes(xpath);
 				if(privacy.Count == 1) show_passwords = (privacy[0].Value == "true");
 			}
 		}
@@ -114,12 +114,12 @@ namespace EQ2Login
 				"Creating New UI Folder",
 				MessageBoxButtons.OK,
 				MessageBoxIcon.Information);
-			DirectoryInfo ee2d = new DirectoryInfo(current.Root);
-			DirectoryInfo dir_ui = ee2d.CreateSubdirectory("UI");
+			DirectoryInfo dir_eq2 = new DirectoryInfo(current.Root);
+			DirectoryInfo dir_ui = dir_eq2.CreateSubdirectory("UI");
 			DirectoryInfo dir_login = dir_ui.CreateSubdirectory("EQ2Login");
 
 			// keep the user's other settings; only the skin and UI folder lines are replaced
-			string ini = ee2d.FullName+"/eq2.ini";
+			string ini = dir_eq2.FullName+"/eq2.ini";
 			string [] settings = File.Exists(ini) ? File.ReadAllLines(ini) : new string[0];
 			StreamWriter new_file = new StreamWriter(ini);
 			foreach(string line in settings)
@@ -131,7 +131,7 @@ namespace EQ2Login
 			new_file.WriteLine("cl_ui_subdir UI/");
 			new_file.Close();
 
-			return new EQ2FilePath(ee2d.FullName,"UI","EQ2Login",loginscene);
+			return new EQ2FilePath(dir_eq2.FullName,"UI","EQ2Login",loginscene);
 		}
 
 		bool EQ2Exists(string path)
@@ -149,9 +149,10 @@ namespace EQ2Login
 			if(File.Exists(filename))
 			{
 				StreamReader file = File.OpenText(filename);
-				while ((filename=file.ReadLine())!=null)
+				string line;
+				while ((line=file.ReadLine())!=null)
 				{
-					string [] split=filename.Split(new Char[]{' ','\t'},StringSplitOptions.RemoveEmptyEntries);
+					string [] split=line.Split(new Char[]{' ','\t'},StringSplitOptions.RemoveEmptyEntries);
 					if(split.GetLength(0)==2)
 						switch(split[0])
 					{
@@ -391,7 +392,7 @@ namespace EQ2Login
 		{
 			// EQ2 now uses ".../UI/{name}/eq2ui_loginscene.xml" instead of ".../UI/eq2ui_loginscene.xml" for generated UIs - and Default has no name
 			file = GetLatestPath(file);
-			XmlElement report = null;
+			XmlElement loginscene_element = null;
 
 			if(file !=null)
 			{
@@ -403,7 +404,7 @@ namespace EQ2Login
 					try 
 					{
 						doc.Load(doc_reader);
-						report = doc.DocumentElement;
+						loginscene_element = doc.DocumentElement;
 					} 
 					catch 
 					{
@@ -414,7 +415,7 @@ namespace EQ2Login
 					if (doc_reader!=null) doc_reader.Close();
 				}
 			}
-			return report;
+			return loginscene_element;
 		}
 
 		EQ2FilePath GetLatestPath(EQ2FilePath file)
@@ -461,8 +462,8 @@ namespace EQ2Login
 				{
 					XmlDocument doc = new XmlDocument();
 					doc.Load(doc_reader);
-					XmlElement report = doc.DocumentElement;
-					XmlNode generated = report.SelectSingleNode("//Generated");
+					XmlElement loginscene_element = doc.DocumentElement;
+					XmlNode generated = loginscene_element.SelectSingleNode("//Generated");
 					if(generated == null) return null;
 					return DateTime.Parse(generated.Attributes["on"].Value);
 				}
