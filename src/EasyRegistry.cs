@@ -37,8 +37,7 @@ namespace EvvaRo.Utilities.EasyRegistry
 			if (key == null || name == null)
 				throw new ArgumentNullException();
 
-			object ret = key.GetValue(name);
-			return ret;
+			return key.GetValue(name);
 		}
 
 		public void SetValue(string name, object value)

@@ -75,7 +75,6 @@ namespace EQ2Login
 				foreach(XmlNode button in toon_buttons)
 				{
 					// create a toon based on the username password local text and local tooltip
-					Toon toon = null;
 					string account = null;
 					string password = null;
 					string servername = null;
@@ -99,8 +98,7 @@ namespace EQ2Login
 								break;
 						}
 					}
-					toon = new Toon(charname,servername,account,password);
-					if (toon!=null) toons.Add(toon);
+					toons.Add(new Toon(charname,servername,account,password));
 				}
 				xpath = "//Checkbox/@Name[.='ShowPW_Box']/../@Activated";
 				XmlNodeList privacy = loginscene_element.SelectNodes(xpath);
@@ -166,8 +164,8 @@ namespace EQ2Login
 				}
 				file.Close();
 			}
-			if(!(skin is string)) skin = "Default";
-			if(!(subdir is string)) subdir = "UI/";
+			if(skin == null) skin = "Default";
+			if(subdir == null) subdir = "UI/";
 			return new EQ2FilePath(root,subdir,skin,loginscene);
 		}
 
@@ -181,7 +179,7 @@ namespace EQ2Login
 
 			RootPath = (string)reg.GetValue("RootPath","C:\\Program Files\\Sony\\EverQuest II");
 
-			while(EQ2Exists(RootPath) != true)
+			while(!EQ2Exists(RootPath))
 			{
 				string s = "Everquest II Not Installed in Expected Folder\n\n";
 				s += String.Format("Can't Find {0}\\{1}", RootPath,exe);
@@ -421,7 +419,7 @@ namespace EQ2Login
 		EQ2FilePath GetLatestPath(EQ2FilePath file)
 		{
 			DateTime? isGenerated;
-			if((isGenerated = IsGenerated(file)).HasValue) return file; // EQ2 updated - no need to examine other folders
+			if(IsGenerated(file).HasValue) return file; // EQ2 updated - no need to examine other folders
 			
 			// otherwise...find out what skin the EQ2 Login Window is based on currently
 			// have out, the current UI folder
