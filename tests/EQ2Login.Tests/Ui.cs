@@ -96,6 +96,7 @@ namespace EQ2Login.Tests
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\EvvaRo\EQ2Login"))
 			{
 				if (previous != null) key.SetValue("RootPath", previous);
+				else key.DeleteValue("RootPath", false);
 			}
 			Directory.Delete(Root, true);
 		}
