@@ -46,13 +46,12 @@ namespace EQ2Login {
 		    if (character != null)
 			    CharName.Text = character;
 		    if (server != null) { // If the server is not in the list, try to find another candidate - it might be a merge name
-			    try {
-				    // BinarySearch needs EQ2Servers.Servers to be sorted. A miss gives a negative
-				    // index, which sends the lookup to the merge table.
-				    int found = Array.BinarySearch(EQ2Servers.Servers,server);
-				    if (found < 0) throw new ArgumentOutOfRangeException("server");
+			    // BinarySearch needs EQ2Servers.Servers to be sorted. A miss gives a negative
+			    // index, which sends the lookup to the merge table.
+			    int found = Array.BinarySearch(EQ2Servers.Servers,server);
+			    if (found >= 0) {
 				    ServerList.SelectedIndex = found;
-			    } catch (ArgumentOutOfRangeException) {
+			    } else {
 				    string new_server = EQ2Servers.GetNewServer(server);
 				    if (new_server != null)
 					    ServerList.SelectedIndex = Array.BinarySearch(EQ2Servers.Servers,new_server);
